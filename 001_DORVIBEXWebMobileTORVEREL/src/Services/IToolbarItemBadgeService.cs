@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace DORVIBEX.Web.Mobile.TORVEREL.Services
+{
+    /// <summary>
+    /// Shows a badge with the given text and colors on a toolbar item of the page.
+    /// </summary>
+    public interface IToolbarItemBadgeService
+    {
+        void SetBadge(Page page, ToolbarItem item, string value, Color backgroundColor, Color textColor);
+    }
+}

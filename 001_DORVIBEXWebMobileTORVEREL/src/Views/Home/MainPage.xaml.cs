@@ -1,0 +1,21 @@
+using DORVIBEX.Web.Mobile.TORVEREL.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DORVIBEX.Web.Mobile.TORVEREL.Views.Home
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class MainPage : MasterDetailPage
+	{
+		public MainPage(IFeaturesManager featureManager)
+		{
+			InitializeComponent();
+
+			// Runs after InitializeComponent so FindByName can resolve the XAML toolbar item; only
+			// the exact value "Disabled" hides chat.
+			if (featureManager.GetFeatures().MobileChat == "Disabled")
+				ToolbarItems.Remove((ToolbarItem)FindByName("SecureChat"));
+		}
+
+	}
+}
