@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DORVIBEX.Web.Mobile.TORVEREL.Helpers;
 using DORVIBEX.Web.Mobile.TORVEREL.Services;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-using DORVIBEX.Web.Mobile.TORVEREL.Helpers;
 using System;
 
 namespace DORVIBEX.Web.Mobile.TORVEREL.Models

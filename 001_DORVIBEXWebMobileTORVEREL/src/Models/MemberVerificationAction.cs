@@ -1,4 +1,3 @@
-using DORVIBEX.Web.Mobile.TORVEREL.Helpers.Enums;
 
 namespace DORVIBEX.Web.Mobile.TORVEREL.Models
 {

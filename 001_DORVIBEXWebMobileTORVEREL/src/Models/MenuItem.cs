@@ -2,7 +2,6 @@ using Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using DORVIBEX.Web.Mobile.TORVEREL.Helpers.Enums;
 
 namespace DORVIBEX.Web.Mobile.TORVEREL.Models
 {

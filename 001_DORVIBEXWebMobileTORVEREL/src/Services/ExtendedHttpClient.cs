@@ -186,8 +186,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
             }
 
             var response = await base.SendAsync(request, cancellationToken);
-            // The same request object is sent again. This works when it has no content or has
-            // string content, as SendAsync<T> builds.
+            // A sent request cannot be sent again, so the retry sends a copy of it (method, URI,
+            // headers, content) with the new token.
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
                 response.Dispose();
@@ -200,8 +200,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
                 }
                 else
                 {
-                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", userToken.AccessToken);
-                    response = await base.SendAsync(request, cancellationToken);
+                    var retry = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+                    foreach (var header in request.Headers) retry.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                    retry.Headers.Authorization = new AuthenticationHeaderValue("Bearer", userToken.AccessToken);
+                    response = await base.SendAsync(retry, cancellationToken);
                 }
             }
 

@@ -25,7 +25,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
         private IInsuranceCardService _insuranceCardService;
         private IShareService _shareService;
         private MemberIdCardName _currentCardFileName;
-        private MemberIdCard _memberIdCard;
+        private Models.MemberIdCard _memberIdCard;
 
         #endregion
 

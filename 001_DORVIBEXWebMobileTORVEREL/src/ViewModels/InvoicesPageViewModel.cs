@@ -127,7 +127,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
                 _pdfService.GetPdf = GetInvoicePdf;
                 _pdfService.UseModal = true;
 
-                Navigate("NavigationPage/PdfViewerPage", useModalNavigation: true);
+                Navigate("NavigationPage/PdfViewerPage", useModal: true);
             }
             catch (Exception ex)
             {

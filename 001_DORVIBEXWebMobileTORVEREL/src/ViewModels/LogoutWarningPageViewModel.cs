@@ -28,7 +28,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
 
         #region Methods
 
-        public virtual async void OnAppearing()
+        public override async void OnAppearing()
         {
             var goToLogout = await DialogService.DisplayAlertAsync("Warning"
                             , "You are about to be signed out. Tap \"Cancel\" to continue your session or tap \"Sign Out\" to end your session now."

@@ -3,6 +3,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
     using Core;
     using Microsoft.AppCenter.Analytics;
     using Microsoft.AppCenter.Crashes;
+    using Prism.AppModel;
     using Prism.Commands;
     using Prism.Mvvm;
     using Prism.Navigation;

@@ -1,5 +1,4 @@
 using DORVIBEX.Web.Mobile.TORVEREL.Core;
-using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Shared;
 using Xamarin.Forms;
 
 namespace DORVIBEX.Web.Mobile.TORVEREL.Views

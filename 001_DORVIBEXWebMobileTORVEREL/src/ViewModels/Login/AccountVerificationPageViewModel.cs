@@ -4,7 +4,6 @@ using Microsoft.AppCenter.Analytics;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using DORVIBEX.Web.Mobile.TORVEREL.Extensions;
 using DORVIBEX.Web.Mobile.TORVEREL.Models;
 using DORVIBEX.Web.Mobile.TORVEREL.Services;
 

@@ -55,7 +55,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login
                     }
                     else
                     {
-                        userToken = await _userService.LoginAsync(login: true, impersonatedUser: impersonatedUser);
+                        userToken = await _userService.LoginAsync(promptForLogin: true, impersonatedSynevanUserId: impersonatedUser);
                     }
                 }
                 else

@@ -7,7 +7,8 @@ using Prism.Services;
 using DORVIBEX.Web.Mobile.TORVEREL.Models;
 using DORVIBEX.Web.Mobile.TORVEREL.Services;
 using DORVIBEX.Web.Mobile.TORVEREL.Views.Login;
-using DORVIBEX.Web.Mobile.TORVEREL.Views.Main;
+using DORVIBEX.Web.Mobile.TORVEREL.Views.Home;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using System.Linq;
 
 namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login

@@ -131,7 +131,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
                 Procedures.Clear();
                 Messages.Clear();
 
-                ClaimInfo = await _facetsDataService.GetMemberClaimDetailsAsync(_selecteClaimId);
+                ClaimInfo = await _facetsDataService.GetMemberClaimDetailsAsync(_selecteClaimId, isBho: false);
                 // An EOB exists only when the claim carries a line-of-business id; HasEOB controls
                 // whether the view offers the document.
                 HasEOB = !String.IsNullOrWhiteSpace(ClaimInfo.EOBLineOfBusinessId);

@@ -71,7 +71,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
             }
             catch (Exception ex)
             {
-                await HandleExceptionAsync(ex, sendReport: true);
+                await HandleExceptionAsync(ex, showMessage: true);
             }
             finally
             {

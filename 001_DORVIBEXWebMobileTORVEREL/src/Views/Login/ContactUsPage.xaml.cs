@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DORVIBEX.Web.Mobile.TORVEREL.Views.Login
 {
-    [XamlFilePath("Views/Login/ContactUsPage.xaml")]
     public partial class ContactUsPage : ContentPage
     {
         /// <summary>

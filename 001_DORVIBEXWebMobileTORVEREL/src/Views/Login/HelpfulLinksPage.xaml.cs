@@ -2,7 +2,6 @@ using System;
 using Prism.Commands;
 using DORVIBEX.Web.Mobile.TORVEREL.Services;
 using DORVIBEX.Web.Mobile.TORVEREL.ViewModels;
-using DORVIBEX.Web.Mobile.TORVEREL.Views.Dashboards;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -1,5 +1,4 @@
 using System;
-using DORVIBEX.Web.Mobile.TORVEREL.Infrastructure.Analytics;
 using DORVIBEX.Web.Mobile.TORVEREL.ViewModels;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-using DORVIBEX.Web.Mobile.TORVEREL.Helpers;
 using DORVIBEX.Web.Mobile.TORVEREL.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using DORVIBEX.Web.Mobile.TORVEREL.Services;
 using DORVIBEX.Web.Mobile.TORVEREL.ViewModels;
-using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
