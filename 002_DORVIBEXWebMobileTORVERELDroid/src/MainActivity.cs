@@ -47,6 +47,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid
             DependencyService.RegisterSingleton<IAndroidOauthLoginService>(new AndroidOauthLoginService());
 
             LoadApplication(new App(new AndroidInitializer()));
+            // Each start: NotificationsService listens for a tapped notification's page ("NavigateToPage") and the
+            // push service makes its channel, which ShowNotification and the device-id query need.
+            ((INotificationsService)((App)Xamarin.Forms.Application.Current).Container.Resolve(typeof(INotificationsService))).InitNotifications();
 
             SendPageUrl(Intent);
         }

@@ -274,7 +274,7 @@ namespace AndroidHost
                     Add($"[checkbox] {(check.IsChecked ? "checked" : "unchecked")}{enabled}", () => check.IsChecked = !check.IsChecked);
                     return;
                 case Picker picker:
-                    Add($"[picker] {picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "-")}  {{{string.Join(" | ", picker.Items)}}}", set: t =>
+                    Add($"[picker] {picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "-")}  {{{string.Join(" | ", picker.Items)}}}{enabled}", set: t =>
                     {
                         var index = picker.Items.ToList().FindIndex(i => string.Equals(i, t, StringComparison.OrdinalIgnoreCase));
                         if (index < 0)
@@ -296,7 +296,9 @@ namespace AndroidHost
                     return;
                 case WebView web:
                     var html = (web.Source as HtmlWebViewSource)?.Html;
-                    Add("[web] " + ((web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
+                    // A page without a Source (e.g. the PDF viewer) shows what its renderer loaded.
+                    var loaded = (Xamarin.Forms.Platform.Android.Platform.GetRenderer(web) as Xamarin.Forms.Platform.Android.WebViewRenderer)?.Control?.Url;
+                    Add("[web] " + ((web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : loaded ?? "(empty)")), numbered: false);
                     return;
             }
             if (e is Map map)
