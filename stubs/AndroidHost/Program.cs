@@ -45,10 +45,11 @@ namespace AndroidHost
                         settings[kv[0]] = kv.Length > 1 ? kv[1] : "";
                         break;
                     case "--location": SetLocation(Next()); break;
+                    case "--place": AddPlace(Next()); break;
                     case "--deny-permissions": DeviceStandIn.DenyPermissions = true; break;
                     case "--no-fingerprint": DeviceStandIn.FingerprintEnrolled = false; break;
                     default:
-                        Console.Error.WriteLine("usage: AndroidHost [--data DIR] [--setting KEY=VALUE]... [--location LAT,LON[,ADDRESS]] [--deny-permissions] [--no-fingerprint]");
+                        Console.Error.WriteLine("usage: AndroidHost [--data DIR] [--setting KEY=VALUE]... [--location LAT,LON[,ADDRESS]] [--place LAT,LON,ADDRESS]... [--deny-permissions] [--no-fingerprint]");
                         return 2;
                 }
             }
@@ -113,6 +114,13 @@ namespace AndroidHost
             {
                 DeviceStandIn.Places.Insert(0, (parts[2].Trim(), location));
             }
+        }
+
+        /// <summary>--place LAT,LON,ADDRESS: one more place the geocoder knows (a searched area), not where the device is.</summary>
+        static void AddPlace(string value)
+        {
+            var parts = value.Split(',', 3);
+            DeviceStandIn.Places.Add((parts[2].Trim(), new Location(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture))));
         }
 
         /// <summary>Merges the --setting values (as strings) into the Application.Properties file.</summary>

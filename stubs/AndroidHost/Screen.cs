@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Android.App;
 using Android.Graphics;
@@ -294,6 +295,10 @@ namespace AndroidHost
                 case ItemsView items:
                     ItemsRows(items);
                     return;
+                case Image image when image.Source is StreamImageSource:
+                    // A picture made from data (an ID card); art from files shows as the tap it sits in.
+                    Add("[image] " + Source(image.Source), numbered: false);
+                    return;
                 case WebView web:
                     var html = (web.Source as HtmlWebViewSource)?.Html;
                     Add("[web] " + ((web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
@@ -453,7 +458,31 @@ namespace AndroidHost
             FileImageSource f => f.File,
             UriImageSource u => u.Uri?.ToString(),
             FontImageSource font => Text(font.Glyph),
+            StreamImageSource stream => Picture(stream),
             _ => source?.ToString(),
         };
+
+        /// <summary>A picture from a stream, as the eye sees it: a PNG's size and the colour of its top-left pixel.</summary>
+        static string Picture(StreamImageSource source)
+        {
+            var bytes = new System.IO.MemoryStream();
+            using (var stream = source.Stream(System.Threading.CancellationToken.None).Result)
+            {
+                stream.CopyTo(bytes);
+            }
+            var b = bytes.ToArray();
+            int Int(int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+            if (b.Length < 45 || b[1] != 'P' || b[25] != 2 || Encoding.ASCII.GetString(b, 37, 4) != "IDAT")
+            {
+                return $"(picture, {b.Length} bytes)";
+            }
+            // The first IDAT chunk after IHDR: its zlib data starts with row 0's filter byte, then the RGB of pixel 0.
+            var pixel = new byte[4];
+            using (var z = new System.IO.Compression.ZLibStream(new System.IO.MemoryStream(b, 41, Int(33)), System.IO.Compression.CompressionMode.Decompress))
+            {
+                z.ReadExactly(pixel);
+            }
+            return $"PNG {Int(16)}x{Int(20)}, colour #{pixel[1]:x2}{pixel[2]:x2}{pixel[3]:x2}";
+        }
     }
 }

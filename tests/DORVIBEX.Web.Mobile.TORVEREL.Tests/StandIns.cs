@@ -34,7 +34,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         /// <summary>
         /// Starts the app, types the commands one per line and returns every screen the host printed.
         /// </summary>
-        public string Start(params string[] commands)
+        public string Start(params string[] commands) => Start(new string[0], commands);
+
+        /// <summary>The same, with host options first (e.g. --location LAT,LON,ADDRESS).</summary>
+        public string Start(string[] hostOptions, params string[] commands)
         {
             var host = Path.Combine(FindRepository(), "stubs", "AndroidHost", "bin", BuildConfiguration(), "net10.0", "AndroidHost.dll");
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -42,7 +45,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
                 "--setting", $"ApiBaseUrl={ServerUrl}/",
                 "--setting", $"IdentityServerUrl={ServerUrl}/identity",
                 "--setting", $"FeaturesUrl={ServerUrl}/features/feature-flags",
-                "--setting", $"LanguageAssistanceDocumentUrl={ServerUrl}/~/media/Files/PDF/NVStandard15Taglines.ashx" })
+                "--setting", $"LanguageAssistanceDocumentUrl={ServerUrl}/~/media/Files/PDF/NVStandard15Taglines.ashx" }.Concat(hostOptions))
             {
                 start.ArgumentList.Add(argument);
             }
