@@ -33,6 +33,7 @@ namespace AndroidHost
         readonly List<Item> _numbered = new List<Item>();
         readonly Browser _browser = new Browser();
         FlyoutPage _flyout;
+        ListView _pullable;
 
         /// <summary>
         /// Prints what the phone shows now: the browser tab, the fingerprint prompt, a dialog, the flyout menu
@@ -43,6 +44,7 @@ namespace AndroidHost
             _lines.Clear();
             _numbered.Clear();
             _flyout = null;
+            _pullable = null;
             if (Phone.BrowserUrl != null)
             {
                 return _browser.Print(Phone.BrowserUrl);
@@ -139,6 +141,11 @@ namespace AndroidHost
                     Program.Finger = null;
                     Phone.Post(() => prompt.Answer.SetResult(rest.StartsWith("y", StringComparison.OrdinalIgnoreCase)));
                     break;
+                case "pull":
+                    // The finger drags the list down: its pull-to-refresh.
+                    var pulled = _pullable ?? throw new InvalidOperationException("no list here refreshes by pulling");
+                    Phone.Post(((IListViewController)pulled).SendRefreshing);
+                    break;
                 case "link": Phone.Post(() => Phone.OpenLink(rest)); break;
                 case "push":
                     var push = rest.Split('|');
@@ -155,7 +162,7 @@ namespace AndroidHost
                     break;
                 case "": break;
                 default:
-                    Console.WriteLine("commands: tap N | type N TEXT | pick N ITEM | back | answer BUTTON | menu | finger yes|no | link URL | push TITLE|BODY|PAGEURL | notification | quit");
+                    Console.WriteLine("commands: tap N | type N TEXT | pick N ITEM | pull | back | answer BUTTON | menu | finger yes|no | link URL | push TITLE|BODY|PAGEURL | notification | quit");
                     break;
             }
         }
@@ -235,6 +242,8 @@ namespace AndroidHost
             {
                 case Label label:
                     var text = Text(label.FormattedText?.ToString() ?? label.Text);
+                    // Red text is how the app marks what is wrong or owed.
+                    text += text.Length > 0 && label.TextColor == Xamarin.Forms.Color.Red ? " (in red)" : "";
                     if (fold != null)
                     {
                         fold.Add(text);
@@ -296,7 +305,9 @@ namespace AndroidHost
                     return;
                 case WebView web:
                     var html = (web.Source as HtmlWebViewSource)?.Html;
-                    Add("[web] " + ((web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
+                    // What the renderer's native WebView loaded (a custom renderer may load more than Source says).
+                    var loaded = (Xamarin.Forms.Platform.Android.Platform.GetRenderer(web) as Xamarin.Forms.Platform.Android.WebViewRenderer)?.Control;
+                    Add("[web] " + (loaded?.Url != null && loaded.Html == null ? loaded.Url : (web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
                     return;
             }
             if (e is Map map)
@@ -331,6 +342,7 @@ namespace AndroidHost
         void ListRows(ListView list)
         {
             Walk(list.Header as View, null);
+            _pullable = _pullable ?? (list.IsPullToRefreshEnabled && list.RefreshAllowed ? list : null);
             var rows = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             for (int g = 0; g < (list.IsGroupingEnabled ? rows.Count : 1); g++)
             {

@@ -620,6 +620,11 @@ public sealed class Api
     private IResult Eob(string claimId)
     {
         var (r, m) = FindClaim(claimId);
+        if (r != null && Short(r, "claimProcessedDate").Length == 0)
+        {
+            // The report of a claim not yet processed has no pages: an empty document.
+            return Results.File(Array.Empty<byte>(), "application/pdf");
+        }
         return r == null ? NotFound($"No claim {claimId}.") : Pdf("Explanation of Benefits", MemberLines(m).Concat(new[]
         {
             $"Claim: {Str(r, "claimId")} ({Str(r, "claimType")}), {Str(r, "claimStatus")}", $"Provider: {Str(r, "providerName")}",

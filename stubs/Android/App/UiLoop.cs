@@ -74,7 +74,17 @@ namespace Android.App
             }
         }
 
-        /// <summary>Runs work until nothing is queued for IdleTime, no timer is due and no HTTP request is open, or until max.</summary>
+        /// <summary>
+        /// Pool threads running work now (e.g. the continuation of an awaited request that goes on to open the browser).
+        /// </summary>
+        private static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
+        }
+
+        /// <summary>Runs work until nothing is queued for IdleTime, no timer is due, no HTTP request is open and no pool thread is busy, or until max.</summary>
         public void RunUntilIdle(TimeSpan max)
         {
             Thread = Thread.CurrentThread;
@@ -105,7 +115,7 @@ namespace Android.App
                         }
                         if (work == null)
                         {
-                            var busy = HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0;
+                            var busy = HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > 0;
                             if (!busy && now - lastWork >= IdleTime)
                             {
                                 return;
