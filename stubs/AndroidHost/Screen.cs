@@ -296,7 +296,9 @@ namespace AndroidHost
                     return;
                 case WebView web:
                     var html = (web.Source as HtmlWebViewSource)?.Html;
-                    Add("[web] " + ((web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
+                    // A custom renderer (e.g. the PDF viewer's) loads its own URL into the native control.
+                    var control = (Xamarin.Forms.Platform.Android.Platform.GetRenderer(web) as Xamarin.Forms.Platform.Android.WebViewRenderer)?.Control;
+                    Add("[web] " + ((control?.Html == null ? control?.Url : null) ?? (web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
                     return;
             }
             if (e is Map map)
