@@ -245,7 +245,8 @@ namespace AndroidHost
                     }
                     return;
                 case Button button:
-                    Add($"[button] {Text(button.Text)}{enabled}", button.IsEnabled ? button.SendClicked : null);
+                    // A finger on a button: pressed, released, then clicked, as Android's button sends them.
+                    Add($"[button] {Text(button.Text)}{enabled}", button.IsEnabled ? () => { button.SendPressed(); button.SendReleased(); button.SendClicked(); } : null);
                     return;
                 case ImageButton image:
                     Add($"[image button] {Source(image.Source)}{enabled}", image.IsEnabled ? image.SendClicked : null);

@@ -105,8 +105,12 @@ namespace Android.App
                         }
                         if (work == null)
                         {
-                            var busy = HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0;
-                            if (!busy && now - lastWork >= IdleTime)
+                            // Idle only after IdleTime with nothing to do: the work that follows a reply runs on the pool first.
+                            if (HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0 || PoolThreadsAtWork() > 0)
+                            {
+                                lastWork = now;
+                            }
+                            else if (now - lastWork >= IdleTime)
                             {
                                 return;
                             }
@@ -130,6 +134,14 @@ namespace Android.App
             {
                 SetSynchronizationContext(previous);
             }
+        }
+
+        /// <summary>Pool threads running work now (a reply being read, a token checked) that will post back to the loop.</summary>
+        private static int PoolThreadsAtWork()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         /// <summary>Drops all queued work and timers (the process ended).</summary>
