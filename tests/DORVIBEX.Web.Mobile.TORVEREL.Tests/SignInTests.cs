@@ -89,6 +89,23 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         }
 
         [Fact]
+        public void TheDemoAccountImpersonatesOrAnswersFromTheDemoFiles()
+        {
+            using (var s = new StandIns())
+            {
+                s.Start();
+                var impersonated = s.Start("tap 1", "demo", "answer Yes", "type 1 20000000201", "tap 2", "demo");
+                Assert.Contains("(ImpersonationPage) ===", impersonated);
+                Assert.Contains("Employer: Silver State Individual", After(impersonated, "demo"));
+
+                // The empty line shows the screen again once the claims file has been read.
+                var demo = s.Start("finger no", "tap 1", "demo", "answer No", "tap 2", "menu", "tap 6", "tap 3", "");
+                Assert.Contains("Plan Type: HMO Gold (demo)", demo);
+                Assert.Contains("Provider: Sample Family Practice", After(demo, "tap 3"));
+            }
+        }
+
+        [Fact]
         public void LoggingOutLetsAnotherUserSignIn()
         {
             using (var s = new StandIns())
