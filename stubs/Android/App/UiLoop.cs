@@ -74,17 +74,7 @@ namespace Android.App
             }
         }
 
-        /// <summary>
-        /// Pool threads running work now (e.g. the continuation of an awaited request that goes on to open the browser).
-        /// </summary>
-        private static int BusyWorkers()
-        {
-            ThreadPool.GetMaxThreads(out var max, out _);
-            ThreadPool.GetAvailableThreads(out var available, out _);
-            return max - available;
-        }
-
-        /// <summary>Runs work until nothing is queued for IdleTime, no timer is due, no HTTP request is open and no pool thread is busy, or until max.</summary>
+        /// <summary>Runs work until nothing is queued for IdleTime, no timer is due and no HTTP request is open, or until max.</summary>
         public void RunUntilIdle(TimeSpan max)
         {
             Thread = Thread.CurrentThread;
@@ -115,8 +105,12 @@ namespace Android.App
                         }
                         if (work == null)
                         {
-                            var busy = HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > 0;
-                            if (!busy && now - lastWork >= IdleTime)
+                            // Idle only after IdleTime with nothing to do: the work that follows a reply runs on the pool first.
+                            if (HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0 || PoolThreadsAtWork() > 0)
+                            {
+                                lastWork = now;
+                            }
+                            else if (now - lastWork >= IdleTime)
                             {
                                 return;
                             }
@@ -140,6 +134,14 @@ namespace Android.App
             {
                 SetSynchronizationContext(previous);
             }
+        }
+
+        /// <summary>Pool threads running work now (a reply being read, a token checked) that will post back to the loop.</summary>
+        private static int PoolThreadsAtWork()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         /// <summary>Drops all queued work and timers (the process ended).</summary>
