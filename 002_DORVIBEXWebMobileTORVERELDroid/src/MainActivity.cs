@@ -49,7 +49,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid
             LoadApplication(new App(new AndroidInitializer()));
             // Each start: NotificationsService listens for a tapped notification's page ("NavigateToPage") and the
             // push service makes its channel, which ShowNotification and the device-id query need.
-            ((INotificationsService)((App)Xamarin.Forms.Application.Current).Container.Resolve(typeof(INotificationsService))).InitNotifications();
+            (Prism.PrismApplicationBase.Current.Container.Resolve(typeof(INotificationsService)) as INotificationsService).InitNotifications();
 
             SendPageUrl(Intent);
         }
