@@ -48,11 +48,11 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         {
             using (var s = new StandIns("--epmp", "true"))
             {
-                var screens = s.Start(Then(SignIn, "tap 2", "answer OK", "tap 3", "tap 4"));
+                var screens = s.Start(Then(SignIn, "tap 2", "answer OK", "tap 4", "tap 5"));
                 Assert.Contains("=== Dialog: Information Needed ===", screens);
                 Assert.Contains("[row] • Please confirm the email address we have on file.", screens);
                 Assert.Contains("[row] Contact Information · 1 · <f105>", screens);
-                Assert.Contains("[row] Communication Preferences · <f105>", screens);
+                Assert.Contains("[row] Communication Preferences · 1 · <f105>", screens);
                 Assert.Contains("pageName=contact&ssoKey=uhc.torverel.epmp", screens);
                 Assert.Contains("pageName=preferences&ssoKey=uhc.torverel.epmp", screens);
             }
