@@ -185,9 +185,11 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", userToken.AccessToken);
             }
 
+            // Read before sending: a runtime may dispose the content of a sent request.
+            var body = request.Content == null ? null : await request.Content.ReadAsStringAsync();
             var response = await base.SendAsync(request, cancellationToken);
             // A sent request cannot be sent again, so the retry sends a copy of it (method, URI,
-            // headers, content) with the new token.
+            // headers, body) with the new token.
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
                 response.Dispose();
@@ -200,7 +202,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
                 }
                 else
                 {
-                    var retry = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+                    var retry = new HttpRequestMessage(request.Method, request.RequestUri) { Content = body == null ? null : new StringContent(body, Encoding.UTF8, JsonMediaType) };
                     foreach (var header in request.Headers) retry.Headers.TryAddWithoutValidation(header.Key, header.Value);
                     retry.Headers.Authorization = new AuthenticationHeaderValue("Bearer", userToken.AccessToken);
                     response = await base.SendAsync(retry, cancellationToken);
