@@ -313,6 +313,11 @@ namespace AndroidHost
                     var html = (web.Source as HtmlWebViewSource)?.Html;
                     // What the renderer's native WebView loaded (a custom renderer may load more than Source says).
                     var loaded = (Xamarin.Forms.Platform.Android.Platform.GetRenderer(web) as Xamarin.Forms.Platform.Android.WebViewRenderer)?.Control;
+                    if (loaded?.Error != null)
+                    {
+                        Add($"[web] Webpage not available: {loaded.Url} ({loaded.Error})", numbered: false);
+                        return;
+                    }
                     Add("[web] " + (loaded?.Url != null && loaded.Html == null ? loaded.Url : (web.Source as UrlWebViewSource)?.Url ?? (html != null ? "(html) " + Text(Regex.Replace(html, "<[^>]*>", " ")) : "(empty)")), numbered: false);
                     return;
             }

@@ -65,10 +65,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
                 var screens = SignedIn(s, "alex", "menu", "tap 7", "tap 6", "tap 1", "tap 7", "answer Load Document");
 
                 Assert.Contains("=== Summary of Benefits and Coverage (PdfViewerPage) ===", screens[2]);
-                Assert.Contains("viewer.html?file=file://" + s.DataFolder, screens[2]);
+                Assert.Contains("[web] file:///android_asset/pdfjs/web/viewer.html?file=file://" + s.DataFolder, screens[2]);
                 Assert.Contains("The plan document is a large file.", screens[4]);
                 Assert.Contains("=== Plan Document (PdfViewerPage) ===", screens[5]);
-                Assert.Contains("viewer.html?file=file://" + s.DataFolder, screens[5]);
+                Assert.Contains("[web] file:///android_asset/pdfjs/web/viewer.html?file=file://" + s.DataFolder, screens[5]);
             }
         }
 
@@ -84,7 +84,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
                 Assert.Equal(2, screens[2].Split("\n     -- ").Length - 1);
                 Assert.Contains("[row] Weight · 188 lb", screens[2]);
                 Assert.Contains("=== Test Result (PdfViewerPage) ===", screens[5]);
-                Assert.Contains("viewer.html?file=file://" + s.DataFolder, screens[5]);
+                Assert.Contains("[web] file:///android_asset/pdfjs/web/viewer.html?file=file://" + s.DataFolder, screens[5]);
                 Assert.Contains("Test: CBC with Differential", screens[8]);
                 Assert.Contains("Levothyroxine 50 mcg tablet", screens[10]);
                 Assert.Contains("[row] Temperature · 98.4 F", screens[12]);

@@ -116,7 +116,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
                 Assert.Contains("[phone] browser: https://member-links.example/privacy-policy", screens);
                 Assert.Contains("=== Language Assistance (PdfViewerPage) ===", screens);
                 Assert.Contains("=== Member Guide (PdfViewerPage) ===", screens);
-                Assert.Contains("viewer.html?file=file://", screens);
+                Assert.Contains("[web] file:///android_asset/pdfjs/web/viewer.html?file=file://", screens);
             }
         }
 
