@@ -83,12 +83,14 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid
         }
 
         /// <summary>
-        /// Sends the page link of a notification's intent to NotificationsService, which navigates.
+        /// Sends the page link of a notification's intent to NotificationsService, which navigates. Only a
+        /// signed-in member is on the main (master-detail) page; before sign-in or after Log Out the app
+        /// goes on as it is.
         /// </summary>
         private static void SendPageUrl(Intent intent)
         {
             var pageUrl = intent?.GetStringExtra(PushNotificationService.PageUrl);
-            if (!string.IsNullOrEmpty(pageUrl))
+            if (!string.IsNullOrEmpty(pageUrl) && Xamarin.Forms.Application.Current?.MainPage is MasterDetailPage)
             {
                 MessagingCenter.Send(pageUrl, "NavigateToPage");
             }

@@ -95,14 +95,16 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         }
 
         [Fact]
-        public void SavingTheHealthRecordsAuthorizationIsKeptAndHidesHealthRecordsOnTheNextSignIn()
+        public void SavingTheHealthRecordsAuthorizationHidesHealthRecordsAtOnceAndOnTheNextSignIn()
         {
             using (var s = new StandIns())
             {
-                var saved = SignedIn(s, "alex", "tap 2", "tap 6", "tap 1", "tap 2");
+                var saved = SignedIn(s, "alex", "tap 2", "tap 6", "tap 1", "tap 2", "back", "menu");
                 Assert.Contains("[switch] on", saved[1]);
                 Assert.Contains("[switch] off", saved[2]);
                 Assert.Contains("(MyProfileSettingsPage) ===", saved[3]);
+                Assert.Contains("[row] Contact Us", saved[5]);
+                Assert.DoesNotContain("[row] Health Records", saved[5]);
 
                 var next = Screens(s.Start("finger yes", "menu", "menu", "tap 2", "tap 6"));
                 Assert.Contains("[row] Contact Us", next[1]);

@@ -73,12 +73,14 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         }
 
         [Fact]
-        public void APushOnALaterStartIsShownAndTappingItOpensItsPage()
+        public void APushOnALaterStartIsShownAndTappingItOpensItsPageOnceSignedIn()
         {
             using (var s = new StandIns())
             {
                 s.Start(Then(SignIn, "tap 1"));
-                var screens = s.Start("finger yes", "push Claims|Your claim was paid|MyClaimsPage", "notification");
+                var screens = s.Start("push Claims|Your claim was paid|MyClaimsPage", "notification",
+                    "finger yes", "push Claims|Your claim was paid|MyClaimsPage", "notification");
+                Assert.Contains("=== Fingerprint ===", screens.Substring(screens.IndexOf("> notification"), screens.IndexOf("> finger yes") - screens.IndexOf("> notification")));
                 Assert.Contains("Notification: Claims | Your claim was paid", screens);
                 Assert.Contains("=== Claim History (MyClaimsPage) ===", screens);
                 Assert.Contains("Provider: Valley Imaging Center", screens);

@@ -98,10 +98,13 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
                 Assert.Contains("(ImpersonationPage) ===", impersonated);
                 Assert.Contains("Employer: Silver State Individual", After(impersonated, "demo"));
 
-                // The empty line shows the screen again once the claims file has been read.
-                var demo = s.Start("finger no", "tap 1", "demo", "answer No", "tap 2", "menu", "tap 6", "tap 3", "");
+                // The empty line shows the screen again once the claims file has been read. After Log Out, a sign-in
+                // is answered by the server again.
+                var demo = s.Start("finger no", "tap 1", "demo", "answer No", "tap 2", "menu", "tap 6", "tap 3", "",
+                    "menu", "tap 2", "tap 2", "tap 8", "tap 1", "alex");
                 Assert.Contains("Plan Type: HMO Gold (demo)", demo);
                 Assert.Contains("Provider: Sample Family Practice", After(demo, "tap 3"));
+                Assert.Contains("Subscriber: Alex Alvarez", After(demo, "alex"));
             }
         }
 

@@ -145,13 +145,18 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
         }
 
         /// <summary>
-        /// Tells the main menu (message "HealthAuthorizationChanged") once the choice is saved.
+        /// Sets the saved choice on the profile's members, then tells the main menu (message
+        /// "HealthAuthorizationChanged"), which is rebuilt from the selected member's ShowHealthRecords.
         /// </summary>
         public async Task<HealthRecordAuthorization> SaveHealthRecordAuthorizationAsync(HealthRecordAuthorization authorization)
         {
-            var saved = await _httpService.PostAsync<HealthRecordAuthorization>(ApiEndpoints.HealthRecordsAuthorization, authorization);
+            var saved = await _httpService.PostAsync<HealthRecordAuthorization>(ApiEndpoints.HealthRecordsAuthorization, authorization) ?? authorization;
+            foreach (var member in _appStateService.SelectedProfile?.MemberDetails ?? new List<MemberDetails>())
+            {
+                member.ShowHealthRecords = saved.OptIn;
+            }
             MessagingCenter.Send<IFacetsDataService>(this, "HealthAuthorizationChanged");
-            return saved ?? authorization;
+            return saved;
         }
 
         /// <summary>

@@ -65,7 +65,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login
 
 
                 // A demo account is asked once whether to impersonate; declining saves a setting
-                // and continues as the demo user.
+                // and continues as the demo user. Any other sign-in is answered by the server.
+                await _appSettingsService.SaveSettingAsync("IsAppRunningDemo", false);
                 if(userToken?.IsDemoAccount == true && string.IsNullOrEmpty(impersonatedUser)){
                     var message = "Do you want to impersonate someone?";
                     if(await DialogService.DisplayAlertAsync("", message, "Yes", "No"))
