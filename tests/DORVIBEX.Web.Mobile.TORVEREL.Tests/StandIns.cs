@@ -69,7 +69,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
             Directory.Delete(DataFolder, true);
         }
 
-        private static string FindRepository()
+        internal static string FindRepository()
         {
             var folder = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(folder.FullName, "DORVIBEX.Web.Mobile.TORVEREL.sln")))
