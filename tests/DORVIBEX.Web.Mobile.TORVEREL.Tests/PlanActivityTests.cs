@@ -50,7 +50,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         {
             using (var s = new StandIns())
             {
-                // The paid claim's EOB, closed; then the pending claim's EOB, which is still empty.
+                // The paid claim's EOB, closed; then the pending claim's EOB, which is still empty and keeps the saved file.
                 var screens = Session(s, "menu", "tap 6", "tap 3", "tap 4", "tap 3", "tap 1", "back", "tap 3", "tap 3", "answer Ok");
 
                 var file = Path.Combine(s.DataFolder, "files", "pdf_viewer_file.pdf");
@@ -58,6 +58,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
                 Assert.Contains("=== Claim Details (ClaimsDetailPage) ===", After(screens, "tap 1"));
                 Assert.Contains("No document available at this time. Please check later.", screens);
                 Assert.Contains("=== Claim Details (ClaimsDetailPage) ===", After(screens, "answer Ok"));
+                Assert.NotEqual(0, new FileInfo(file).Length);
             }
         }
 
@@ -95,14 +96,20 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
         {
             using (var s = new StandIns())
             {
-                // Alex's own (Change) link on Home: no provider type, no Save before a provider is picked.
-                var screens = Session(s, "tap 8", "back", "tap 10", "answer Maria Alvarez", "menu", "tap 1",
+                // Alex's own (Change) link on Home: no provider type, no Save before a provider is picked,
+                // nor once the member is chosen again after a pick.
+                var screens = Session(s, "tap 8", "tap 7", "type 10 Nguyen", "tap 11", "tap 11", "answer Alex Alvarez",
+                    "back", "tap 10", "answer Maria Alvarez", "menu", "tap 1",
                     "pick 7 OB/GYN", "tap 8", "type 11 Nair", "tap 12", "tap 11", "answer OK", "answer OK");
 
-                var alex = After(screens, "tap 8").Substring(0, After(screens, "tap 8").IndexOf("> back"));
+                var alex = After(screens, "tap 8").Substring(0, After(screens, "tap 8").IndexOf("> tap 7"));
                 Assert.Contains("[entry] Member Name: \"Alex Alvarez\"", alex);
                 Assert.DoesNotContain("[picker] Select Provier Type", alex);
                 Assert.DoesNotContain("[button] Save", alex);
+                Assert.Contains("[button] Save", After(screens, "tap 11"));
+                var again = After(screens, "answer Alex Alvarez").Substring(0, After(screens, "answer Alex Alvarez").IndexOf("> back"));
+                Assert.Contains("[entry] \"Select New Provider...\"", again);
+                Assert.DoesNotContain("[button] Save", again);
                 Assert.Contains("[entry] Current Provider: \"Dr. Lena Ortiz\"", After(screens, "pick 7 OB/GYN"));
                 Assert.Contains("Change your OB/GYN to Dr. Priya Nair?", screens);
                 Assert.Contains("Your request has been submitted.", screens);

@@ -78,12 +78,14 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
             using (var s = new StandIns())
             {
                 s.Start(Then(SignIn, "tap 1"));
+                // Signed in, two pushes arrive before one is tapped: the notification shown opens the later one's page.
                 var screens = s.Start("push Claims|Your claim was paid|MyClaimsPage", "notification",
-                    "finger yes", "push Claims|Your claim was paid|MyClaimsPage", "notification");
+                    "finger yes", "push Prior auths|Your authorization was approved|MyPriorAuthsPage", "push Claims|Your claim was paid|MyClaimsPage", "notification");
                 Assert.Contains("=== Fingerprint ===", screens.Substring(screens.IndexOf("> notification"), screens.IndexOf("> finger yes") - screens.IndexOf("> notification")));
                 Assert.Contains("Notification: Claims | Your claim was paid", screens);
                 Assert.Contains("=== Claim History (MyClaimsPage) ===", screens);
                 Assert.Contains("Provider: Valley Imaging Center", screens);
+                Assert.DoesNotContain("(MyPriorAuthsPage) ===", screens);
             }
         }
         [Fact]

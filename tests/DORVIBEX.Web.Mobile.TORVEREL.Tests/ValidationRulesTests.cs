@@ -47,6 +47,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
             contactUs.DoB = "03/07/1980";
             contactUs.MemberNumber = "1000000010";
             Assert.False(contactUs.IsValid);
+
+            // Filled in before the survey's questions arrive: not valid yet.
+            var beforeSurvey = new ContactUs { MemberNumber = "100000001-01", FirstName = "Ann", LastName = "Lee", DoB = "03/07/1980", PreferredContact = "Phone", Phone = "702-555-0100" };
+            Assert.False(beforeSurvey.IsValid);
         }
 
         [Fact]

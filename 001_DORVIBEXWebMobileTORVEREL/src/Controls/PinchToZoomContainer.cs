@@ -11,12 +11,11 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
     public class PinchToZoomContainer : ContentView
     {
         /// <summary>
-        /// These recognizers are static, so every container shares the same instances and every
-        /// constructor adds its handlers to them again.
+        /// Each container has its own recognizers, so a gesture on one moves only that container.
         /// </summary>
-        private static readonly PinchGestureRecognizer pinchGesture = new PinchGestureRecognizer();
-        private static readonly TapGestureRecognizer tapGesture = new TapGestureRecognizer();
-        private static readonly PanGestureRecognizer panGesture = new PanGestureRecognizer();
+        private readonly PinchGestureRecognizer pinchGesture = new PinchGestureRecognizer();
+        private readonly TapGestureRecognizer tapGesture = new TapGestureRecognizer();
+        private readonly PanGestureRecognizer panGesture = new PanGestureRecognizer();
 
         public static readonly BindableProperty MinScaleProperty =
             BindableProperty.Create(nameof(MinScale), typeof(double), typeof(PinchToZoomContainer), 1.0, BindingMode.TwoWay, propertyChanged: MinScaleChanged);
@@ -78,8 +77,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
         {
             var c = (PinchToZoomContainer)bindable;
 
-            if ((bool)newValue) c.GestureRecognizers.Add(pinchGesture);
-            else c.GestureRecognizers.Remove(pinchGesture);
+            if ((bool)newValue) c.GestureRecognizers.Add(c.pinchGesture);
+            else c.GestureRecognizers.Remove(c.pinchGesture);
         }
 
         public bool EnablePinchZoom
@@ -98,14 +97,14 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 
             if ((bool)newValue)
             {
-                c.GestureRecognizers.Add(tapGesture);
+                c.GestureRecognizers.Add(c.tapGesture);
                 // Pan is tied to tap zoom, so turning off tap zoom also stops panning.
-                c.GestureRecognizers.Add(panGesture);
+                c.GestureRecognizers.Add(c.panGesture);
             }
             else
             {
-                c.GestureRecognizers.Remove(tapGesture);
-                c.GestureRecognizers.Remove(panGesture);
+                c.GestureRecognizers.Remove(c.tapGesture);
+                c.GestureRecognizers.Remove(c.panGesture);
             }
 
         }
@@ -132,8 +131,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
             {
                 case GestureStatus.Started:
                     StartScale = Content.Scale;
-                    AnchorX = e.ScaleOrigin.X;
-                    AnchorY = e.ScaleOrigin.Y;
+                    Content.AnchorX = e.ScaleOrigin.X;
+                    Content.AnchorY = e.ScaleOrigin.Y;
                     break;
                 case GestureStatus.Running:
                     // Adds the pinch delta, weighted by the scale at gesture start, to the current
@@ -160,12 +159,13 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
             {
                 Content.ScaleTo(MinScale, 250, Easing.CubicInOut);
                 Content.TranslateTo(0, 0, 250, Easing.CubicInOut);
+                StartX = StartY = 0;
             }
             else
             {
                 // Zooming in by tap always centres the anchor, whatever anchor a previous pinch
                 // left.
-                AnchorX = AnchorY = 0.5;
+                Content.AnchorX = Content.AnchorY = 0.5;
                 Content.ScaleTo(MaxScale, 250, Easing.CubicInOut);
             }
         }
@@ -178,9 +178,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
             {
                 case GestureStatus.Running:
                     // Only a lower bound is applied: the offset cannot go more negative than the
-                    // gap between content size and display size.
-                    Content.TranslationX = Math.Max(StartX + e.TotalX, -Math.Abs(Content.Width - DeviceDisplay.MainDisplayInfo.Width));
-                    Content.TranslationY = Math.Max(StartY + e.TotalY, -Math.Abs(Content.Height - DeviceDisplay.MainDisplayInfo.Height));
+                    // gap between content size and display size (pixels over density, in units).
+                    Content.TranslationX = Math.Max(StartX + e.TotalX, -Math.Abs(Content.Width - DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density));
+                    Content.TranslationY = Math.Max(StartY + e.TotalY, -Math.Abs(Content.Height - DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density));
                     break;
                 case GestureStatus.Completed:
                     // Saves the offset so the next pan continues from here, since TotalX and

@@ -93,7 +93,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 
                     // Reads where the last 20 ms animation actually left the panel.
                     y = TranslationY;
-                    SlideUpModesEnum nextMode = this.getClosestLockState(e.TotalX + y);
+                    SlideUpModesEnum nextMode = this.getClosestLockState(y);
                     // Must run before OpenMode changes, because isSlidingUp compares against the
                     // current mode.
                     this.isSwipeUp = this.isSlidingUp(nextMode);

@@ -139,17 +139,16 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
                     }
                     else if (!String.IsNullOrEmpty(Text))
                     {
-                        // required, not-empty and type is set to
-                        // undefined mark as valid since
-                        // no further validation can be done
-                        IsValid = ValidationType == ValidationType.Undefined;
+                        // required and not-empty: valid unless the
+                        // type's check below says otherwise
+                        IsValid = true;
                     }
                 }
 
                 switch (ValidationType)
                 {
-                    // DateRange and Undefined leave IsValid as already set, so a stale false stays
-                    // until something else resets it.
+                    // DateRange and Undefined have no format check and leave IsValid as already
+                    // set.
                     case ValidationType.DateRange:
                         break;
                     case ValidationType.MemberNumber:

@@ -46,8 +46,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Models
         #endregion
 
         /// <summary>
-        /// Plain property with no validation hook; Validate throws if it is still null when a field
-        /// changes.
+        /// Plain property with no validation hook; while it is null the form is not valid.
         /// </summary>
         public List<SurveyQuestion> Questions { get; set; }
         [JsonIgnore]
@@ -101,6 +100,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Models
                 if (!ValidationService.IsNotEmpty(Phone)) { IsValid = false; return; }
                 if (!ValidationService.IsValidPhone(Phone)) { IsValid = false; return; }
             }
+            if (Questions == null) { IsValid = false; return; }
             foreach (var question in Questions)
             {
                 // A choice question with options needs a selection; one with no options is never

@@ -91,12 +91,12 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Models
             {
                 if(string.IsNullOrEmpty(ProcedureCode))
                 {
-                    ProcedureCode = "Diagnosis Code Not Available";
+                    ProcedureCode = "Procedure Code Not Available";
                 }
 
                 if(string.IsNullOrEmpty(ProcedureDescription))
                 {
-                    ProcedureDescription = "Diagnosis Description Not Available";
+                    ProcedureDescription = "Procedure Description Not Available";
                 }
 
                 return ProcedureCode + " - " + ProcedureDescription;

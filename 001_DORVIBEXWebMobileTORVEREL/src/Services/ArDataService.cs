@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 using DORVIBEX.Web.Mobile.TORVEREL.Models;
@@ -23,8 +24,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
             var url = "ar/api/v1/SearchReferral/MemberReferralsBySubscriberId?" +
                 $"patientSubscriberId={memberNumber.Substring(0, 9)}" +
                 $"&PatientMemberSuffix={memberNumber.Substring(9, 1)}" +
-                $"&referralSubmissionFromDate={DateTime.Today.AddYears(-1).ToString("MM/dd/yyyy")}" +
-                $"&referralSubmissionToDate={DateTime.Today.ToString("MM/dd/yyyy")}";
+                $"&referralSubmissionFromDate={DateTime.Today.AddYears(-1).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}" +
+                $"&referralSubmissionToDate={DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}";
 
             return await _httpService.GetAsync<IEnumerable<Referral>>(url);
             

@@ -45,9 +45,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Validations
                 return false;
             }
 
-            // Equality compares only the hash of ErrorSummary, so two results with the same
-            // summary are equal whatever their errors.
-            return obj.GetHashCode().Equals(this.GetHashCode());
+            // Equal when the other is a result with the same summary and the same errors.
+            return obj is ValidationResult other && other.ErrorSummary == this.ErrorSummary && other.Errors.SequenceEqual(this.Errors);
         }
     }
 }

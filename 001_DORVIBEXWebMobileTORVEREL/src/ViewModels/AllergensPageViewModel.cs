@@ -46,6 +46,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             Allergens.Clear();
 
             var allergens = await _healthRecordService.GetAllergensAsync(AppStateService.SelectedMember.Mrn);
+            // Cleared again: a load that overlapped this one may have filled the list meanwhile.
+            Allergens.Clear();
 
             // Sorted by name for display.
             foreach (var allergen in allergens.OrderBy(o => o.Name))

@@ -43,6 +43,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             Immunizations.Clear();
 
             var immunizations = await _healthRecordService.GetImmunizationsAsync(AppStateService.SelectedMember.Mrn);
+            // Cleared again: a load that overlapped this one may have filled the list meanwhile.
+            Immunizations.Clear();
 
             // Most recently recorded first.
             foreach (var immunization in immunizations.OrderByDescending(o => o.RecordedDTTM))

@@ -205,11 +205,18 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             // missing or mistyped value breaks the cast or the load.
             _currentCardFileName = (MemberIdCardName)parameters["MemberIdCardFileName"];
 
-            await GetInsuranceCard(_currentCardFileName);
+            try
+            {
+                await GetInsuranceCard(_currentCardFileName);
 
-            // The front is shown only after the card has loaded. FrontImage is null before that
-            // point.
-            ShowFrontImage();
+                // The front is shown only after the card has loaded. FrontImage is null before that
+                // point.
+                ShowFrontImage();
+            }
+            catch (Exception ex)
+            {
+                await HandleExceptionAsync(ex);
+            }
         }
 
         public async void ExecuteDeleteCommand()

@@ -217,7 +217,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             });
         }
 
-        private void InitEpmp()
+        private async void InitEpmp()
         {
             try
             {
@@ -227,9 +227,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
                 if (_features.Epmp == false) return;
                 if(_appStateService.EpmpEnabled.HasValue) return;
 
-                // Both calls run on the thread pool and are joined with WaitAll, which blocks the
-                // calling thread until both finish. Each lambda writes its result into app state
-                // as a side effect.
+                // Both calls run on the thread pool and are awaited together, so the UI thread is
+                // not blocked while they run. Each lambda writes its result into app state as a
+                // side effect.
                 var isEnabled = Task.Run(async () =>
                 {
                     return _appStateService.EpmpEnabled = await _epmpService.IsEpmpEligible(_appStateService.SelectedMember);
@@ -241,7 +241,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
                     return _appStateService.EpmpAlerts = await _epmpService.EpmpAlerts(_appStateService.SelectedMember);
                 });
 
-                Task.WaitAll(isEnabled, alerts);
+                await Task.WhenAll(isEnabled, alerts);
 
                 // Only this path clears ShowEpmpAlertAction, so the prompt appears at most once,
                 // even when there are no alerts.
@@ -266,8 +266,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             }
             catch (Exception ex)
             {
-                // Any failure, including an AggregateException from WaitAll, marks EPMP as
-                // disabled. That stops later retries, because of the HasValue check above.
+                // Any failure of either call marks EPMP as disabled. That stops later retries,
+                // because of the HasValue check above.
                 _appStateService.EpmpEnabled = false;
                 HandleExceptionAsync(ex, false);
             }

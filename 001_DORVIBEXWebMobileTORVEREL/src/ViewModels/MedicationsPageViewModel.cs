@@ -132,6 +132,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
 
             var info = await _healthRecordService
                 .GetMedicationsAsync(AppStateService.SelectedMember.Mrn);
+            // Cleared again: a load that overlapped this one may have filled the list meanwhile.
+            Medications.Clear();
 
             foreach (var m in info)
             {

@@ -54,9 +54,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
                 if (fileBytes == null || fileBytes.Length == 0)
                 {
                     await DialogService.DisplayAlertAsync(null, "No document available at this time. Please check later.", "Ok");
-                    // Closing the modal does not stop this method; the save below still runs with
-                    // the empty or null bytes.
+                    // Nothing is saved: the previous document's file stays as it was.
                     CloseModalCommand.Execute();
+                    return;
                 }
 
                 await _fileService.SaveFileAsync(FILE_NAME, fileBytes, Environment.SpecialFolder.LocalApplicationData);

@@ -73,14 +73,14 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
 
         public async Task GetPharmacyCopays()
         {
-            // The list is not cleared first, so running the command again appends duplicate
-            // entries.
             try
             {
                 // First throws when the member has no pharmacy product; the catch below then
                 // leaves the list empty.
                 var productId = AppStateService.SelectedMember.Products.First(f => f.IsPharmacy).ProductId;
                 var pharmacyCopays = await _facetsDataService.GetPharmacyCopaysAsync(productId);
+                // A reload replaces the list instead of adding to it.
+                PharmacyCopays.Clear();
 
                 foreach (var pharmacyCopay in pharmacyCopays)
                 {

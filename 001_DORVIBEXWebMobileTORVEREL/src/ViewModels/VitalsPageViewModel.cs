@@ -112,6 +112,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             var item = (await _healthRecordService.GetVitalsAsync(AppStateService.SelectedMember.Mrn, 0))
                     .GroupBy(g => g.DatePerformedDisplayField)
                     .Select(s => new ObservableGroupCollection<string, VitalModel>(s));
+            // Cleared again: a load that overlapped this one may have filled the list meanwhile.
+            Vitals.Clear();
 
             foreach (var i in item)
             {

@@ -85,7 +85,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Services
             {
                 cancellationToken.Register(
                     () => {
-                        _context.Intent.PutExtra("Android_UserSuccessfullyLoggedIn", true);
+                        _context.Intent.PutExtra("Android_IsUserLoggingIn", false);
                         CancelTask();
                     });
             }

@@ -83,8 +83,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Services
             if (!string.IsNullOrEmpty(pageUrl))
                 resultIntent.PutExtra(PageUrl, pageUrl);
 
-            // OneShot lets the pending intent fire only once.
-            PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntentId, resultIntent, PendingIntentFlags.OneShot);
+            // OneShot lets the pending intent fire only once; UpdateCurrent puts this notification's page link
+            // on a pending intent still left from an earlier, untapped one.
+            PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntentId, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             Notification notification = new NotificationCompat.Builder(Android.App.Application.Context, CHANNEL_ID)
                 .SetContentIntent(pendingIntent)

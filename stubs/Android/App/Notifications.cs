@@ -19,6 +19,7 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
+        UpdateCurrent = 0x08000000,
     }
 
     /// <summary>A posted notification: its texts and what a tap starts.</summary>
@@ -56,21 +57,42 @@ namespace Android.App
         public void Notify(int id, Notification notification) => Phone.Show(notification);
     }
 
-    /// <summary>An intent the system fires later on the app's behalf (a notification tap).</summary>
+    /// <summary>
+    /// An intent the system fires later on the app's behalf (a notification tap). As on Android, asking again
+    /// with the same request code, flags and an intent that differs only in its extras gives back the pending
+    /// intent made first, with its first extras unless UpdateCurrent is set; a one-shot one is gone once sent.
+    /// </summary>
     public class PendingIntent
     {
+        private static readonly System.Collections.Generic.List<PendingIntent> _live = new System.Collections.Generic.List<PendingIntent>();
+        private readonly int _requestCode;
         private readonly Intent _intent;
         private readonly bool _oneShot;
         private bool _used;
 
-        private PendingIntent(Intent intent, bool oneShot)
+        private PendingIntent(int requestCode, Intent intent, bool oneShot)
         {
+            _requestCode = requestCode;
             _intent = intent;
             _oneShot = oneShot;
         }
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent(intent, (flags & PendingIntentFlags.OneShot) != 0);
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            var oneShot = (flags & PendingIntentFlags.OneShot) != 0;
+            var existing = _live.Find(p => p._requestCode == requestCode && p._oneShot == oneShot && p._intent.Component == intent.Component
+                && p._intent.Action == intent.Action && p._intent.Data?.ToString() == intent.Data?.ToString());
+            if (existing == null)
+            {
+                existing = new PendingIntent(requestCode, intent, oneShot);
+                _live.Add(existing);
+            }
+            else if ((flags & PendingIntentFlags.UpdateCurrent) != 0)
+            {
+                existing._intent.ReplaceExtras(intent);
+            }
+            return existing;
+        }
 
         /// <summary>Starts the intent's activity; false when a one-shot intent was already used.</summary>
         internal bool Send()
@@ -80,6 +102,10 @@ namespace Android.App
                 return false;
             }
             _used = true;
+            if (_oneShot)
+            {
+                _live.Remove(this);
+            }
             Phone.StartActivity(_intent);
             return true;
         }

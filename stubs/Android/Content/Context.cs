@@ -81,6 +81,16 @@ namespace Android.Content
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras.TryGetValue(name, out var value) && value is bool b ? b : defaultValue;
 
         public void RemoveExtra(string name) => _extras.Remove(name);
+
+        /// <summary>Takes the other intent's extras in place of this one's (PendingIntent's UpdateCurrent).</summary>
+        internal void ReplaceExtras(Intent other)
+        {
+            _extras.Clear();
+            foreach (var extra in other._extras)
+            {
+                _extras[extra.Key] = extra.Value;
+            }
+        }
     }
 
     [Flags]

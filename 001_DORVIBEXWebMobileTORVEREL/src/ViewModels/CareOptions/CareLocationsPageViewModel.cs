@@ -343,8 +343,16 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.CareOptions
         {
             if (!string.IsNullOrEmpty(SearchArea))
             {
-                // Get the lat and lon from the string and save them for the new search
-                _currentSearchAreaPosition = (await new Geocoder().GetPositionsForAddressAsync(SearchArea)).FirstOrDefault();
+                try
+                {
+                    // Get the lat and lon from the string and save them for the new search
+                    _currentSearchAreaPosition = (await new Geocoder().GetPositionsForAddressAsync(SearchArea)).FirstOrDefault();
+                }
+                catch (Exception ex)
+                {
+                    await HandleExceptionAsync(ex, true);
+                    return;
+                }
 
                 // A Position of (0,0) is treated as not found. That is also what FirstOrDefault
                 // returns when the geocoder gives no positions.
@@ -432,9 +440,15 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.CareOptions
         {
             try
             {
-                // Each platform exception below sends the user back and returns null. Callers
-                // treat null as "leave the page".
-                return await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best));
+                // Each platform exception below, and no location found, sends the user back and
+                // returns null. Callers treat null as "leave the page".
+                var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best));
+                if (location == null)
+                {
+                    await ShowError("Unable to find your current location.");
+                    await NavigationService.GoBackAsync();
+                }
+                return location;
             }
             catch (FeatureNotSupportedException)
             {
@@ -551,7 +565,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.CareOptions
         /// <returns>first zip code found</returns>
         internal static string GetZipCodesFromAddresses(List<string> fullAddresses)
         {
-            // This returns a single zip code, the first match across the addresses, in order. A
+            // This returns a single zip code, the first address's match, in order. Within an address
+            // the last match is taken, since a five-digit house number comes before the zip code. A
             // list with no matches gives an empty string.
             foreach (var fulladdress in fullAddresses)
             {
@@ -560,7 +575,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.CareOptions
 
                 var reg = new Regex(@"\b[0-9]{5}(?:-[0-9]{4})?\b");
 
-                foreach (var piece in addressPieces)
+                foreach (var piece in Enumerable.Reverse(addressPieces))
                 {
                     if (reg.IsMatch(piece))
                     {

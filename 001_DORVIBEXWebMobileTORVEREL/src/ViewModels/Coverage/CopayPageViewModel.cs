@@ -57,7 +57,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Coverage
         /// </summary>
         private async void FilterResults(string filterStr)
         {
-            // Needs Copay to be set, so searching before the data arrives throws.
+            // Searching before the data arrives has nothing to filter.
+            if (Copay == null) return;
             var results = Copay.Copays.ToList();
 
             if (!string.IsNullOrEmpty(filterStr))
@@ -153,9 +154,15 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Coverage
                 IsBusy = true;
                 IsDoneLoading = false;
 
-                // Not awaited, so the busy flags below reset right away, before the dental copays
-                // arrive.
-                GetDentalCopays();
+                // Awaited, so the busy flags below reset once the dental copays arrive.
+                try
+                {
+                    await GetDentalCopays();
+                }
+                catch (Exception ex)
+                {
+                    await HandleExceptionAsync(ex);
+                }
 
                 IsBusy = false;
                 IsDoneLoading = true;

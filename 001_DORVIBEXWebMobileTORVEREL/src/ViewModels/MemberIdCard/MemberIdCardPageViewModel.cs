@@ -125,6 +125,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.MemberIdCard
             await CheckConnectivityAsync();
             await GetMemberIdCard();
             ShowFrontImage();
+            IsCardFrontShowing = true;
             IsBusy = false;
             IsImageShowing = true;
         }

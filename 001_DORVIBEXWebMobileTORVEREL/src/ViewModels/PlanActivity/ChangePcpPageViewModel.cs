@@ -219,6 +219,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
             // A placeholder so the picker shows a prompt; it has no provider id, which is why
             // saving stays disabled until a real pick sets CanSave.
             SelectedPcp = new PcpModel() { ProviderName = "Select New Provider..." };
+            CanSave = false;
         }
 
         async Task SavePcpChangeAsync()

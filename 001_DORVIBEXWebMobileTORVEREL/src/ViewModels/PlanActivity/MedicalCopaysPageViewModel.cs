@@ -83,6 +83,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
                 // which leaves Copays empty.
                 var productId = AppStateService.SelectedMember.Products.FirstOrDefault(f => f.IsMedical).ProductId;
                 var copays = await _facetsDataService.GetMedicalCopaysAsync(productId);
+                // A reload replaces the lists instead of adding to them.
+                Copays.Clear();
+                FilteredCopays.Clear();
 
                 foreach (var copay in copays)
                 {

@@ -83,10 +83,17 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.ProfileSettings
                         PreferredControlColor = AppConstants.Colors.Toolbar,
                         PreferredToolbarColor = AppConstants.Colors.Toolbar,
                     };
-                    // The link is built lazily at tap time, so the SSO URL uses the current token
-                    // and selected member.
-                    var link = await item.ExternalLink();
-                    await Browser.OpenAsync(link, browserOptions);
+                    try
+                    {
+                        // The link is built lazily at tap time, so the SSO URL uses the current token
+                        // and selected member.
+                        var link = await item.ExternalLink();
+                        await Browser.OpenAsync(link, browserOptions);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        await HandleExceptionAsync(ex);
+                    }
                     break;
             }
         }
