@@ -256,7 +256,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 
                     if (this.MaskType != MaskType.Undefined && !String.IsNullOrEmpty(e.NewTextValue))
                     {
-                        var adjustedMember = e.NewTextValue;
+                        var newText = e.NewTextValue;
 						// Only the last character is checked, so the filters below assume typing
 						// at the end; a paste or a middle edit is judged by its final character.
 						var newChar = e.NewTextValue.Substring(e.NewTextValue.Length - 1);
@@ -268,21 +268,21 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 								// becomes "9 chars-2 chars". Example: "ABC12345601" becomes
 								// "ABC123456-01"; at 12 or more the two come from index 10,
 								// skipping the separator position.
-								if (adjustedMember.Length > 12 || ((adjustedMember.Length == 11) && adjustedMember.All(char.IsLetterOrDigit)))
+								if (newText.Length > 12 || ((newText.Length == 11) && newText.All(char.IsLetterOrDigit)))
 								{
-									var length = (adjustedMember.Length >= 12) ? 10 : 9;
+									var suffixStart = (newText.Length >= 12) ? 10 : 9;
 
-									this.Text = $"{adjustedMember.Substring(0, 9)}-{adjustedMember.Substring(length, 2)}";
+									this.Text = $"{newText.Substring(0, 9)}-{newText.Substring(suffixStart, 2)}";
 								}
-								else if (!(adjustedMember.Length > 9) && !adjustedMember.All(c => Char.IsLetterOrDigit(c)))
+								else if (!(newText.Length > 9) && !newText.All(c => Char.IsLetterOrDigit(c)))
 								{
-									this.Text = new string(adjustedMember.Where(c => Char.IsLetterOrDigit(c)).ToArray());
+									this.Text = new string(newText.Where(c => Char.IsLetterOrDigit(c)).ToArray());
 								}
-								else if (adjustedMember.Length >= 9 && (adjustedMember.Length > e.OldTextValue?.Length))
+								else if (newText.Length >= 9 && (newText.Length > e.OldTextValue?.Length))
 								{
-									var index2 = (adjustedMember.Length >= 10) ? adjustedMember.Substring(9, adjustedMember.Length - 9) : String.Empty;
-									index2 = new string(index2.Where(c => Char.IsLetterOrDigit(c)).ToArray());
-									this.Text = $"{adjustedMember.Substring(0, 9)}-{index2}";
+									var suffix = (newText.Length >= 10) ? newText.Substring(9, newText.Length - 9) : String.Empty;
+									suffix = new string(suffix.Where(c => Char.IsLetterOrDigit(c)).ToArray());
+									this.Text = $"{newText.Substring(0, 9)}-{suffix}";
 								}
                             
 								break;
@@ -292,14 +292,14 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 								{
 									// Replace removes every occurrence of that character, not just
 									// the last one typed.
-									this.Text = adjustedMember.Replace(newChar, String.Empty);
+									this.Text = newText.Replace(newChar, String.Empty);
 								}
 								break;
 							case MaskType.LettersOnly:
 								var reLet = new Regex("[a-zA-Z]+");
 								if (!reLet.Match(newChar).Success)
 								{
-									this.Text = adjustedMember.Replace(newChar, String.Empty);
+									this.Text = newText.Replace(newChar, String.Empty);
 								}
 								break;
 							case MaskType.NoSpecialChars:
@@ -308,13 +308,13 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 								var reLetNum = new Regex("(?!_)\\w");
 								if (!reLetNum.Match(newChar).Success)
 								{
-									this.Text = adjustedMember.Replace(newChar, String.Empty);
+									this.Text = newText.Replace(newChar, String.Empty);
 								}
 								break;
 							case MaskType.UpperCase:
 								// Setting Text fires TextChanged again; the second pass sees equal
 								// old and new text and stops.
-								this.Text = adjustedMember.ToUpperInvariant();
+								this.Text = newText.ToUpperInvariant();
 								break;
 							case MaskType.Custom:
 								// An empty CustomRegExMask matches anything, so no character is
@@ -322,7 +322,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 								var reCustom = new Regex(this.CustomRegExMask);
 								if (!reCustom.Match(newChar).Success)
 								{
-									this.Text = adjustedMember.Replace(newChar, String.Empty);
+									this.Text = newText.Replace(newChar, String.Empty);
 								}
 								break;
 							default:

@@ -228,10 +228,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
                 // Each slash becomes ^, so the path above maps to
                 // DemoJson\^facets^api^v1^Users^GetProfile^prod.json. The query string has already
                 // been dropped, so calls that differ only in query share one file.
-                var config = await FileSystem.OpenAppPackageFileAsync("DemoJson\\" + relativePath.Replace('/', '^') + ".json");
+                var demoFile = await FileSystem.OpenAppPackageFileAsync("DemoJson\\" + relativePath.Replace('/', '^') + ".json");
 
                 var response = new HttpResponseMessage(HttpStatusCode.OK);
-                response.Content = new StreamContent(config); // read the file content
+                response.Content = new StreamContent(demoFile); // read the file content
                 return response;
             }
             catch (Exception ex)

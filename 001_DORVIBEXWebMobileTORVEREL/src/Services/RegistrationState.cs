@@ -19,8 +19,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
             {
                 if(!string.IsNullOrEmpty(url))
                 {
-                    var uri = new Core.UrlEncodingParser(url);
-                    var value = uri["register_username"];
+                    var query = new Core.UrlEncodingParser(url);
+                    var value = query["register_username"];
                     if(!string.IsNullOrEmpty(value))
                     {
                         await SecureStorage.SetAsync("register_username", value);

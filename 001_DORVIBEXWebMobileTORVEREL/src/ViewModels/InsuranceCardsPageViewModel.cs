@@ -36,7 +36,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
 
             MemberIdCardNames = new ObservableCollection<MemberIdCardName>();
 
-            ShowInsuranceCardCommand = new DelegateCommand<MemberIdCardName>((MemberIdCardName memNum) => ExecuteShowInsuranceCardCommand(memNum));
+            ShowInsuranceCardCommand = new DelegateCommand<MemberIdCardName>((MemberIdCardName memberIdCardName) => ExecuteShowInsuranceCardCommand(memberIdCardName));
             CancelModalCommand = new DelegateCommand(ExecuteCancelModalCommand);
         }
 

@@ -109,15 +109,15 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
 
             // GroupBy keeps first-seen order, so the groups follow the service's order of
             // readings. They are not sorted by date.
-            var item = (await _healthRecordService.GetVitalsAsync(AppStateService.SelectedMember.Mrn, 0))
+            var groups = (await _healthRecordService.GetVitalsAsync(AppStateService.SelectedMember.Mrn, 0))
                     .GroupBy(g => g.DatePerformedDisplayField)
                     .Select(s => new ObservableGroupCollection<string, VitalModel>(s));
             // Cleared again: a load that overlapped this one may have filled the list meanwhile.
             Vitals.Clear();
 
-            foreach (var i in item)
+            foreach (var group in groups)
             {
-                Vitals.Add(i);
+                Vitals.Add(group);
             }
         }
 

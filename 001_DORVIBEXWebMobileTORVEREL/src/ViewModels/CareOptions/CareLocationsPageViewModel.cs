@@ -200,12 +200,12 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.CareOptions
         /// <returns>true if user grants access else false will send user back to previous screen</returns>
         private async Task<bool> ShowCurrentLocationAsync(double radius)
         {
-            var request = await GetCurrentLocationAsync();
+            var location = await GetCurrentLocationAsync();
 
-            if (request != null)
+            if (location != null)
             {
                 // save the search area
-                _currentSearchAreaPosition = new Position(request.Latitude, request.Longitude);
+                _currentSearchAreaPosition = new Position(location.Latitude, location.Longitude);
 
                 var mapSpan = MapSpan.FromCenterAndRadius(_currentSearchAreaPosition,
                             Distance.FromMiles(radius));

@@ -80,8 +80,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login
                 {
                     // The "Create New Account" button returns true, so false means the member
                     // chose the existing account and is sent back to login without linking.
-                    var useExistingResult = await _dialogService.DisplayAlertAsync("Warning", "It looks like you've already created an account. Would you like to log in with your existing account or would you like to create a new one?", "Create New Account", "Use Existing Account");
-                    if (useExistingResult == false)
+                    var createNewAccount = await _dialogService.DisplayAlertAsync("Warning", "It looks like you've already created an account. Would you like to log in with your existing account or would you like to create a new one?", "Create New Account", "Use Existing Account");
+                    if (createNewAccount == false)
                     {
                         NavigateToLoginPageCommand.Execute();
                         return;

@@ -26,7 +26,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login
         {
             Title = "Impersonate User";
 
-            ImpersonateMemberCommand = new DelegateCommand(ExecuteIsImpersonationButtonEnabled, () => IsImpersonationButtonEnabled);
+            ImpersonateMemberCommand = new DelegateCommand(ExecuteImpersonateMemberCommand, () => IsImpersonationButtonEnabled);
         }
 
         public DelegateCommand ImpersonateMemberCommand { get; }
@@ -47,7 +47,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login
             }
         }
 
-        private void ExecuteIsImpersonationButtonEnabled()
+        private void ExecuteImpersonateMemberCommand()
         {
             var parameters = new NavigationParameters { { "ImpersonateUser", SynevanId } };
             // The callback page sees a non-empty impersonated user and skips the demo-account

@@ -228,8 +228,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
             {
                 // The user confirms first; choosing Cancel leaves the form and busy state
                 // untouched.
-                var saved = await DialogService.DisplayAlertAsync("Save", $"Change your {SelectedProviderType} to {SelectedPcp.ProviderName}?", "OK", "Cancel");
-                if (saved)
+                var confirmed = await DialogService.DisplayAlertAsync("Save", $"Change your {SelectedProviderType} to {SelectedPcp.ProviderName}?", "OK", "Cancel");
+                if (confirmed)
                 {
                     ToggleBusy(true);
                     await CheckConnectivityAsync();

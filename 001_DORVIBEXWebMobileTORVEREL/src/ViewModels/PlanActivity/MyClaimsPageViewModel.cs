@@ -128,9 +128,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
             // Cleared only after the request succeeds, so a failed refresh keeps the claims
             // already shown.
             MemberClaims.Clear();
-            foreach (var auth in claims)
+            foreach (var claim in claims)
             {
-                MemberClaims.Add(auth);
+                MemberClaims.Add(claim);
             }
         }
     }

@@ -49,7 +49,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
 
             RefreshCommand = new DelegateCommand(ExecuteRefreshCommand).ObservesProperty(() => IsBusy).ObservesProperty(() => IsRefreshing);
             GetPriorAuthsCommand = new DelegateCommand(ExecuteGetPriorAuthsCommand).ObservesProperty(() => IsBusy).ObservesProperty(() => IsRefreshing);
-            SelectPriorAuthCommand = new DelegateCommand<PriorAuth>(ExecuteSelectPriorAuthCommandCommand).ObservesProperty(() => IsBusy).ObservesProperty(() => IsRefreshing);
+            SelectPriorAuthCommand = new DelegateCommand<PriorAuth>(ExecuteSelectPriorAuthCommand).ObservesProperty(() => IsBusy).ObservesProperty(() => IsRefreshing);
             // Called once during construction, so loading starts before navigation parameters
             // arrive.
             OnSelectedMemberChange = ExecuteGetPriorAuthsCommand;
@@ -125,7 +125,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
             }
         }
 
-        void ExecuteSelectPriorAuthCommandCommand(PriorAuth priorAuth)
+        void ExecuteSelectPriorAuthCommand(PriorAuth priorAuth)
         {
             var navParams = new NavigationParameters();
             // The whole PriorAuth object is passed, so the details page does not fetch it again.

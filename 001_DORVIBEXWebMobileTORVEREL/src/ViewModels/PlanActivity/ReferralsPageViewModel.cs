@@ -91,9 +91,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.PlanActivity
                 await CheckConnectivityAsync();
 
                 // When this returns false nothing is loaded and the list stays hidden.
-                var isFamilyMember = await VerifyAccessToDependentInfoAsync();
+                var hasAccess = await VerifyAccessToDependentInfoAsync();
 
-                if (isFamilyMember)
+                if (hasAccess)
                 {
                     await GetReferralsAsync();
 

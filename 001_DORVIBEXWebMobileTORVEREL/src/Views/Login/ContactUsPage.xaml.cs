@@ -18,15 +18,15 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Views.Login
         {
             InitializeComponent();
 
-            ViewModelBase model = BindingContext as ViewModelBase;
+            ViewModelBase viewModel = BindingContext as ViewModelBase;
             // On the login flow the back arrow is replaced by a close item that returns to the
             // login page.
-            if (model.IsOnLoginPage())
+            if (viewModel.IsOnLoginPage())
             {
                 NavigationPage.SetHasBackButton(this, false);
-                var moreActionPopupItem = new ToolbarItem { IconImageSource = "ic_close.png" };
-                moreActionPopupItem.Command = model.NavigateToLoginPageCommand;
-                ToolbarItems.Add(moreActionPopupItem);
+                var closeToolBarItem = new ToolbarItem { IconImageSource = "ic_close.png" };
+                closeToolBarItem.Command = viewModel.NavigateToLoginPageCommand;
+                ToolbarItems.Add(closeToolBarItem);
             }
         }
 

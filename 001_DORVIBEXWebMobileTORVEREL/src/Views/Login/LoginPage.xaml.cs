@@ -15,9 +15,9 @@ public partial class LoginPage : ContentPage
             InitializeComponent();
             // Displays over 2000 pixels tall get an 8% bottom margin, others 12%, e.g. 2400 gives
             // 192 and 1334 gives about 160.
-            double yMargin = DeviceDisplay.MainDisplayInfo.Height > 2000 ? .08 : .12;
-            var ym = DeviceDisplay.MainDisplayInfo.Height * yMargin;
-            this.BackgroundSvgImage.Margin = new Thickness(0, 0, 0, ym);
+            double bottomMarginRatio = DeviceDisplay.MainDisplayInfo.Height > 2000 ? .08 : .12;
+            var bottomMargin = DeviceDisplay.MainDisplayInfo.Height * bottomMarginRatio;
+            this.BackgroundSvgImage.Margin = new Thickness(0, 0, 0, bottomMargin);
         }
         catch (Exception ex)
         {
