@@ -100,7 +100,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
 
         public object CommandParameter
         {
-            get { return (object)GetValue(CommandParameterProperty); }
+            get { return GetValue(CommandParameterProperty); }
             set { SetValue(CommandParameterProperty, value); }
         }
 

@@ -63,21 +63,19 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
             var memberName = memberIdCardName.MemberName;
             // With a group the name is member_front_group_.png, matching the split above; without
             // one it is member_front.png.
-            var clubIDFileName = memberIdCardName.HasGroupName
+            var groupFileNamePart = memberIdCardName.HasGroupName
                 ? "_" + memberIdCardName.GroupName + "_" : "";
-            var frontFileName = memberName + "_front" + clubIDFileName + ".png";
-            var backFileName = memberName + "_back" + clubIDFileName + ".png";
+            var frontFileName = memberName + "_front" + groupFileNamePart + ".png";
+            var backFileName = memberName + "_back" + groupFileNamePart + ".png";
             // Both sides are read whether or not each file exists.
             var frontFile = await _fileService.GetFileAsync(frontFileName, Environment.SpecialFolder.LocalApplicationData);
             var backFile = await _fileService.GetFileAsync(backFileName, Environment.SpecialFolder.LocalApplicationData);
 
-            var memberCard = new MemberIdCard
+            return new MemberIdCard
             {
                 FrontFile = frontFile,
                 BackFile = backFile
             };
-
-            return memberCard;
         }
 
         /// <summary>
@@ -87,10 +85,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
         public async Task RemoveInsuranceCard(MemberIdCardName memberIdCardName)
         {
             var memberName = memberIdCardName.MemberName; 
-            var clubIDFileName = memberIdCardName.HasGroupName
+            var groupFileNamePart = memberIdCardName.HasGroupName
                 ? "_" + memberIdCardName.GroupName + "_" : "";
-            var frontFileName = memberName + "_front" + clubIDFileName + ".png";
-            var backFileName = memberName + "_back" + clubIDFileName + ".png";
+            var frontFileName = memberName + "_front" + groupFileNamePart + ".png";
+            var backFileName = memberName + "_back" + groupFileNamePart + ".png";
 
             _fileService.DeleteFile(frontFileName, Environment.SpecialFolder.LocalApplicationData);
             _fileService.DeleteFile(backFileName, Environment.SpecialFolder.LocalApplicationData);

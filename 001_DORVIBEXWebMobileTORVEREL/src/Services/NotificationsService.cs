@@ -27,8 +27,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Services
                 // callback on another thread. The returned task is not awaited.
                 Device.InvokeOnMainThreadAsync(() =>
                 {
-                    var result = navigationService.NavigateAsync(pageUrl);
-                    return result;
+                    return navigationService.NavigateAsync(pageUrl);
                 });
             });
         }

@@ -17,7 +17,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Validations
         {
             ErrorSummary = errorSummary;
             // A null errors argument becomes an empty list, so ErrorMessage gives an empty string.
-            Errors = errors ?? Array.Empty<Tuple<string, string>>(); ;
+            Errors = errors ?? Array.Empty<Tuple<string, string>>();
         }
 
         public IEnumerable<Tuple<string, string>> Errors { get; }

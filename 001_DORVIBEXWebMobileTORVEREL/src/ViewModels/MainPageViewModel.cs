@@ -50,8 +50,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
             SelectedItem = MenuItems.First();
             SelectedMember = AppStateService.SelectedMember;
 
-            // Subscriptions are made with this view model as the subscriber and are never removed
-            // in the code shown.
+            // Subscriptions are made with this view model as the subscriber and are never removed.
             MessagingCenter.Subscribe<ViewModelBase>(this, "SelectedMemberChanged", (vmBase) =>
             {
                 HandleMemberChange();
@@ -230,18 +229,18 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
                 // Both calls run on the thread pool and are awaited together, so the UI thread is
                 // not blocked while they run. Each lambda writes its result into app state as a
                 // side effect.
-                var isEnabled = Task.Run(async () =>
+                var isEligibleTask = Task.Run(async () =>
                 {
                     return _appStateService.EpmpEnabled = await _epmpService.IsEpmpEligible(_appStateService.SelectedMember);
                     
                 });
 
-                var alerts = Task.Run(async () =>
+                var alertsTask = Task.Run(async () =>
                 {
                     return _appStateService.EpmpAlerts = await _epmpService.EpmpAlerts(_appStateService.SelectedMember);
                 });
 
-                await Task.WhenAll(isEnabled, alerts);
+                await Task.WhenAll(isEligibleTask, alertsTask);
 
                 // Only this path clears ShowEpmpAlertAction, so the prompt appears at most once,
                 // even when there are no alerts.
@@ -251,8 +250,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels
                     {
                         if (_appStateService.EpmpAlerts.Any())
                         {
-                            var alertMsg = $"Important! Please review your contact information and communication preferences.";
-                            var response = await DialogService.DisplayAlertAsync("Information Needed", alertMsg, "OK", "Cancel");
+                            var response = await DialogService.DisplayAlertAsync("Information Needed", "Important! Please review your contact information and communication preferences.", "OK", "Cancel");
 
                             if (response)
                             {

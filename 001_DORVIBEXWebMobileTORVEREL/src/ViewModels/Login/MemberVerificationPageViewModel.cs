@@ -161,7 +161,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Login
                             statusMessage,
                             "OK");
 
-                            Navigate($"/LoginCallbackPage");
+                            Navigate("/LoginCallbackPage");
                             break;
 
                         case MemberVerificationEnum.NoActionAvailable:

@@ -11,10 +11,10 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Views.Home
 		{
 			InitializeComponent();
 
-			// Runs after InitializeComponent so FindByName can resolve the XAML toolbar item; only
-			// the exact value "Disabled" hides chat.
+			// Runs after InitializeComponent so the XAML toolbar item is set; only the exact value
+			// "Disabled" hides chat.
 			if (featureManager.GetFeatures().MobileChat == "Disabled")
-				ToolbarItems.Remove((ToolbarItem)FindByName("SecureChat"));
+				ToolbarItems.Remove(SecureChat);
 		}
 
 	}
