@@ -27,7 +27,7 @@ using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Coverage;
 using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.Home;
 using DORVIBEX.Web.Mobile.TORVEREL.Views.Home;
 using Newtonsoft.Json;
-using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.WellnessPrograms;
+using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.BillingAndPayments;
 using DORVIBEX.Web.Mobile.TORVEREL.Views.CareOptions;
 using DORVIBEX.Web.Mobile.TORVEREL.Views.HelpfulLinks;
 using DORVIBEX.Web.Mobile.TORVEREL.ViewModels.ProfileSettings;

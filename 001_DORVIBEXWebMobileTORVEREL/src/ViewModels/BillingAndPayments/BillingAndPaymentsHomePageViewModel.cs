@@ -6,7 +6,7 @@ using DORVIBEX.Web.Mobile.TORVEREL.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
-namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.WellnessPrograms
+namespace DORVIBEX.Web.Mobile.TORVEREL.ViewModels.BillingAndPayments
 {
     /// <summary>
     /// View model for billing navigation. The command parameter is the page name to navigate to.
