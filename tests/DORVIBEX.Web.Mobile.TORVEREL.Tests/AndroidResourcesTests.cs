@@ -26,8 +26,6 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Tests
             Assert.Equal(InR("layout", "tabbar"), InResourceCs("Layout", "Tabbar"));
             Assert.Equal(InR("layout", "toolbar"), InResourceCs("Layout", "Toolbar"));
             Assert.Equal(InR("mipmap", "icon"), InResourceCs("Mipmap", "icon"));
-            Assert.Contains($"FindViewById({InR("id", "toolbar")})", File.ReadAllText(Path.Combine(head, "src", "Services", "ToolbarItemBadgeService.cs")));
-            Assert.Contains($"SetSmallIcon({InR("mipmap", "icon")})", File.ReadAllText(Path.Combine(head, "src", "Services", "PushNotificationService.cs")));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Activities
             _userService = Prism.PrismApplicationBase.Current.Container.Resolve(typeof(IUserService)) as IUserService;
         }
 
-        private bool isFirstTimeOpening;
+        private bool hasResumedBefore;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -43,12 +43,12 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Activities
 
             // The first OnResume follows OnCreate and only sets the flag. Any later resume, such
             // as returning from the browser tab, finishes the activity.
-            if (isFirstTimeOpening)
+            if (hasResumedBefore)
             {
                 Finish();
             }
 
-            isFirstTimeOpening = true;
+            hasResumedBefore = true;
         }
     }
 }

@@ -62,7 +62,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Services
             _context.Intent.PutExtra("Android_UserSuccessfullyLoggedIn", false);
             CompletionTask = new TaskCompletionSource<BrowserResult>();
 
-            var builder = new CustomTabsIntent.Builder(_manager.Session)
+            var customTabsIntent = new CustomTabsIntent.Builder(_manager.Session)
                 .SetToolbarColor(AppConstants.Colors.Toolbar.ToArgb())
                 .SetShowTitle(true)
                 .SetStartAnimations(_context, Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight)
@@ -89,7 +89,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Services
                         CancelTask();
                     });
             }
-            builder.LaunchUrl(_context, Android.Net.Uri.Parse(options.StartUrl));
+            customTabsIntent.LaunchUrl(_context, Android.Net.Uri.Parse(options.StartUrl));
 
             return CompletionTask.Task;
         }

@@ -91,7 +91,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Services
                 .SetContentIntent(pendingIntent)
                 .SetContentTitle(title)
                 .SetContentText(message)
-                .SetSmallIcon(2131492865)
+                .SetSmallIcon(Resource.Mipmap.icon)
                 .SetDefaults((int)NotificationDefaults.Lights)
                 .Build();
 

@@ -19,7 +19,7 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Droid.Services
             Device.BeginInvokeOnMainThread(() =>
             {
                 // A null or empty value does nothing, so any existing badge is left as is.
-                if (CrossCurrentActivity.Current.Activity.FindViewById(2131230971) is Toolbar toolbar && !string.IsNullOrEmpty(value))
+                if (CrossCurrentActivity.Current.Activity.FindViewById(Resource.Id.toolbar) is Toolbar toolbar && !string.IsNullOrEmpty(value))
                 {
                     var itemIndex = page.ToolbarItems.IndexOf(item);
 
