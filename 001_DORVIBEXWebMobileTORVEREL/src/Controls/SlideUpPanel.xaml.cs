@@ -85,8 +85,8 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
                 case GestureStatus.Running:
                     // Clamps the drag between 0 (resting at the bottom) and -0.85 * Height. For
                     // example, Height 800 allows -680 to 0. Negative values move the panel up.
-                    var calculateYLimit = Math.Max(Math.Min(0, y + e.TotalY), -Math.Abs(Height * 0.15 - Height));
-                    this.TranslateTo(X, calculateYLimit, 20);
+                    var clampedY = Math.Max(Math.Min(0, y + e.TotalY), -Math.Abs(Height * 0.15 - Height));
+                    this.TranslateTo(X, clampedY, 20);
                     break;
 
                 case GestureStatus.Completed:
@@ -137,9 +137,9 @@ namespace DORVIBEX.Web.Mobile.TORVEREL.Controls
         /// offset. Ties keep the earlier state in lockStates. If Height is zero, percent is NaN or
         /// infinity, no comparison succeeds and Closed is returned.
         /// </summary>
-        protected SlideUpModesEnum getClosestLockState(double TranslationY)
+        protected SlideUpModesEnum getClosestLockState(double translationY)
         {
-            double percent = Math.Abs(TranslationY) / Height;
+            double percent = Math.Abs(translationY) / Height;
             double diff = 10000;
             SlideUpModesEnum closest = SlideUpModesEnum.Closed;
 
